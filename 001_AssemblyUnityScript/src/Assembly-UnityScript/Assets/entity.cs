@@ -25,6 +25,11 @@ public partial class entity : MonoBehaviour
             Die();
     }
 
+    public virtual void Die()
+    {
+        Destroy(gameObject);
+    }
+
     public virtual void OnMouseDown()
     {
         Hit(1f);

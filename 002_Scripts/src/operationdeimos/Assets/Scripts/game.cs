@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class game
+{
+	public static bool inBrowser()
+	{
+		return Application.isWebPlayer;
+	}
+}
