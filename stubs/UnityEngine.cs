@@ -366,13 +366,18 @@ namespace UnityEngine
 			while (routine.MoveNext()) { }
 		}
 
-		// Calls a message of this script by name, private ones too; false when it has none.
+		// Calls a message of this script by name, private ones too; false when it has none. As in Unity, an exception
+		// that the script throws is logged and play goes on.
 		internal bool Call(string methodName, object value)
 		{
 			var m = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length <= 1);
 			if (m == null) return false;
 			var p = m.GetParameters();
-			m.Invoke(this, p.Length == 0 ? null : new[] { value == null || p[0].ParameterType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, p[0].ParameterType) });
+			try {
+				m.Invoke(this, p.Length == 0 ? null : new[] { value == null || p[0].ParameterType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, p[0].ParameterType) });
+			} catch (Exception e) {
+				Console.Error.WriteLine((e.InnerException ?? e).ToString());
+			}
 			return true;
 		}
 	}

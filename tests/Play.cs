@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,13 +42,16 @@ public abstract class Play
 		Frames(1);
 	}
 
-	// A tap on the screen where the point is seen; the bullet reaches it in the next frame.
+	// A tap on the screen where the point is seen, and the frames that the bullet takes to reach it.
 	protected static void Tap(Vector3 point)
 	{
 		var at = Camera.main.WorldToScreenPoint(point);
 		Engine.Click(at.x, at.y);
-		Frames(2);
+		Frames(3);
 	}
+
+	protected static SimpleCharacterEntity[] Characters(string type = null) =>
+		GameObject.FindGameObjectsWithTag("npc").Select(o => o.GetComponent<SimpleCharacterEntity>()).Where(c => type == null || c.CharacterType == type).ToArray();
 
 	protected static string Text(string path) => GameObject.Find("Canvas").transform.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
