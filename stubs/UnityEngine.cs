@@ -67,19 +67,22 @@ namespace UnityEngine
 		internal float Enter(Vector3 a, Vector3 b)
 		{
 			float near = 0, far = 1;
-			float[] from = { a.x, a.y, a.z }, d = { b.x - a.x, b.y - a.y, b.z - a.z }, lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
+			Vector3 d = b - a, lo = min, hi = max;
 			for (int i = 0; i < 3; i++) {
-				if (Math.Abs(d[i]) < 1e-9f) {
-					if (from[i] < lo[i] || from[i] > hi[i]) return -1;
+				float from = Axis(a, i), step = Axis(d, i);
+				if (Math.Abs(step) < 1e-9f) {
+					if (from < Axis(lo, i) || from > Axis(hi, i)) return -1;
 					continue;
 				}
-				float t1 = (lo[i] - from[i]) / d[i], t2 = (hi[i] - from[i]) / d[i];
+				float t1 = (Axis(lo, i) - from) / step, t2 = (Axis(hi, i) - from) / step;
 				near = Math.Max(near, Math.Min(t1, t2));
 				far = Math.Min(far, Math.Max(t1, t2));
 				if (near > far) return -1;
 			}
 			return near;
 		}
+
+		static float Axis(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
 	}
 
 	public struct Plane
@@ -180,14 +183,15 @@ namespace UnityEngine
 			foreach (var p in Live<ParticleSystem>()) if (p.startTime < 0) p.startTime = Time.time;
 			Send("Start");
 			Send("FixedUpdate");
-			foreach (var rb in Live<Rigidbody>()) rb.Move();
+			var boxes = Boxes();
+			foreach (var rb in Live<Rigidbody>()) rb.Move(boxes);
 			if (click is Vector3 at) {
 				click = null;
 				Input.mousePosition = at;
 				Input.up = true;
 				var cam = Camera.main;
 				Vector3 from = cam.transform.position, to = from + (cam.ScreenToWorldPoint(new Vector3(at.x, at.y, 1)) - from) * cam.farClipPlane;
-				var hit = Live<Renderer>().Select(r => (r, t: r.bounds.Enter(from, to))).Where(h => h.t >= 0).OrderBy(h => h.t).FirstOrDefault().r;
+				var hit = FirstCrossed(Boxes(), from, to, null);
 				if (hit) hit.gameObject.Send("OnMouseDown", null);
 			}
 			Send("Update");
@@ -195,7 +199,24 @@ namespace UnityEngine
 			Time.time += Time.fixedDeltaTime;
 		}
 
-		internal static IEnumerable<T> Live<T>() where T : Component =>
+		// The nearest renderer that the segment from a to b crosses, outside the hierarchy of skip.
+		internal static Renderer FirstCrossed((Renderer, Bounds)[] boxes, Vector3 a, Vector3 b, Transform skip)
+		{
+			Renderer first = null;
+			float nearest = 2;
+			foreach (var (r, box) in boxes) {
+				var t = box.Enter(a, b);
+				if (t >= 0 && t < nearest && r && (skip == null || r.transform.root != skip.root)) {
+					nearest = t;
+					first = r;
+				}
+			}
+			return first;
+		}
+
+		static (Renderer, Bounds)[] Boxes() => Live<Renderer>().Select(r => (r, r.bounds)).ToArray();
+
+		internal static T[] Live<T>() where T : Component =>
 			GameObject.all.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
 		static void Send(string message)
@@ -267,6 +288,7 @@ namespace UnityEngine
 			o.destroyed = true;
 			if (o is Component c) c.gameObject.components.Remove(c);
 			if (o is GameObject g) {
+				foreach (var part in g.components) part.destroyed = true;
 				foreach (var child in g.transform.children.ToArray()) Destroy(child.gameObject);
 				g.transform.parentTransform?.children.Remove(g.transform);
 				GameObject.all.Remove(g);
@@ -357,6 +379,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
+		static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 		internal bool started;
 
 		internal override void Copied() => started = false;
@@ -370,7 +393,8 @@ namespace UnityEngine
 		// that the script throws is logged and play goes on.
 		internal bool Call(string methodName, object value)
 		{
-			var m = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length <= 1);
+			if (!messages.TryGetValue((GetType(), methodName), out var m))
+				messages[(GetType(), methodName)] = m = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length <= 1);
 			if (m == null) return false;
 			var p = m.GetParameters();
 			try {
@@ -440,7 +464,7 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 
-		public static Camera main => Engine.Live<Camera>().FirstOrDefault();
+		public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c && c.enabled);
 		public float aspect => Screen.width / (float)Screen.height;
 		float tan => (float)Math.Tan(fieldOfView * Math.PI / 360);
 
@@ -487,13 +511,13 @@ namespace UnityEngine
 		public void AddForce(Vector3 force) => velocity = velocity + force / mass * Time.fixedDeltaTime;
 
 		// One fixed step: moves, and tells its object of the first renderer outside its hierarchy that it crossed.
-		internal void Move()
+		internal void Move((Renderer, Bounds)[] boxes)
 		{
 			if (isKinematic || velocity == Vector3.zero) return;
 			var from = transform.position;
 			var to = from + velocity * Time.fixedDeltaTime;
 			transform.position = to;
-			var hit = Engine.Live<Renderer>().Where(r => r.transform.root != transform.root).Select(r => (r, t: r.bounds.Enter(from, to))).Where(h => h.t >= 0).OrderBy(h => h.t).FirstOrDefault().r;
+			var hit = Engine.FirstCrossed(boxes, from, to, transform);
 			if (hit) gameObject.Send("OnCollisionEnter", new Collision { gameObject = hit.gameObject });
 		}
 	}
