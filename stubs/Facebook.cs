@@ -46,7 +46,7 @@ public static class FB
 
 		internal string NewId() => (++lastId).ToString();
 
-		public Request Send(string fromId, string toId, string data, string message)
+		internal Request Send(string fromId, string toId, string data, string message)
 		{
 			var r = new Request { Id = NewId() + "_" + toId, FromId = fromId, FromName = fromId == UserId ? UserName : Friends[fromId], ToId = toId, Data = data, Message = message };
 			Requests.Add(r);
