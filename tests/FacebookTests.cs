@@ -26,7 +26,7 @@ public class FacebookTests : Play
 	}
 
 	[Fact]
-	public void LoggingInReadsTheUserAndLogsItToTheServer()
+	public async Task LoggingInReadsTheUserAndLogsItToTheServer()
 	{
 		var server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
@@ -49,7 +49,7 @@ public class FacebookTests : Play
 		Assert.Equal("http://graph.facebook.com/100/picture?type=large", user["picture"].Value);
 		Assert.False(Shown("connect"));
 		Assert.Contains("GA event Facebook/Login/Success 1", output.ToString());
-		Assert.StartsWith("action=Facebook.Login&data=%7B%22connected%22%3Atrue", posted.Result);
+		Assert.StartsWith("action=Facebook.Login&data=%7B%22connected%22%3Atrue", await posted);
 	}
 
 	[Fact]
