@@ -29,7 +29,8 @@ public static class FB
 {
 	public class Request
 	{
-		public string Id, FromId, FromName, ToId, Data, Message;
+		internal string Id, FromId, FromName;
+		public string ToId, Data, Message;
 	}
 
 	// The graph, for the host and the tests to fill and read. Declines: the user cancels the login dialog.

@@ -18,9 +18,9 @@ namespace UnityEngine
 
 		public Vector3(float x, float y, float z = 0) { this.x = x; this.y = y; this.z = z; }
 
-		public static Vector3 zero => new Vector3(0, 0, 0);
-		public static Vector3 one => new Vector3(1, 1, 1);
-		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+		internal static Vector3 zero => new Vector3(0, 0, 0);
+		internal static Vector3 one => new Vector3(1, 1, 1);
+		internal float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -48,9 +48,7 @@ namespace UnityEngine
 
 	public struct Rect
 	{
-		public float x, y, width, height;
-
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public Rect(float x, float y, float width, float height) { }
 	}
 
 	public struct Bounds
@@ -92,7 +90,7 @@ namespace UnityEngine
 
 		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
 
-		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
+		internal float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
 	}
 
 	public static class Mathf
@@ -114,7 +112,7 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float fixedTime => time;
-		public static float fixedDeltaTime => 0.02f;
+		internal static float fixedDeltaTime => 0.02f;
 		public static float timeScale = 1f;
 	}
 
@@ -190,7 +188,7 @@ namespace UnityEngine
 				Input.mousePosition = at;
 				Input.up = true;
 				var cam = Camera.main;
-				Vector3 from = cam.transform.position, to = from + (cam.ScreenToWorldPoint(new Vector3(at.x, at.y, 1)) - from) * cam.farClipPlane;
+				Vector3 from = cam.transform.position, to = from + (cam.ScreenToWorldPoint(new Vector3(at.x, at.y, 1)) - from) * Camera.farClipPlane;
 				var hit = FirstCrossed(Boxes(), from, to, null);
 				if (hit) hit.gameObject.Send("OnMouseDown", null);
 			}
@@ -460,9 +458,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
+		internal const float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
 
 		public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c && c.enabled);
 		public float aspect => Screen.width / (float)Screen.height;
@@ -483,13 +479,13 @@ namespace UnityEngine
 		public static Plane[] CalculateFrustumPlanes(Camera camera)
 		{
 			var c = camera.transform.position;
-			var tanV = (float)Math.Tan(camera.fieldOfView * Math.PI / 360);
+			var tanV = (float)Math.Tan(Camera.fieldOfView * Math.PI / 360);
 			var tanH = tanV * camera.aspect;
 			return new[] {
 				new Plane(new Vector3(1, 0, tanH), c), new Plane(new Vector3(-1, 0, tanH), c),
 				new Plane(new Vector3(0, 1, tanV), c), new Plane(new Vector3(0, -1, tanV), c),
-				new Plane(new Vector3(0, 0, 1), c + new Vector3(0, 0, camera.nearClipPlane)),
-				new Plane(new Vector3(0, 0, -1), c + new Vector3(0, 0, camera.farClipPlane)),
+				new Plane(new Vector3(0, 0, 1), c + new Vector3(0, 0, Camera.nearClipPlane)),
+				new Plane(new Vector3(0, 0, -1), c + new Vector3(0, 0, Camera.farClipPlane)),
 			};
 		}
 
@@ -505,10 +501,10 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
-		public float mass = 1f;
-		public Vector3 velocity;
+		internal Vector3 velocity;
 
-		public void AddForce(Vector3 force) => velocity = velocity + force / mass * Time.fixedDeltaTime;
+		// Every body weighs 1.
+		public void AddForce(Vector3 force) => velocity = velocity + force * Time.fixedDeltaTime;
 
 		// One fixed step: moves, and tells its object of the first renderer outside its hierarchy that it crossed.
 		internal void Move((Renderer, Bounds)[] boxes)
@@ -635,7 +631,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float startLifetime = 1f;
-		public int maxParticles = 10;
+		const int maxParticles = 10;
 		internal float startTime = -1;
 
 		internal override void Copied() => startTime = -1;
