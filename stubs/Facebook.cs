@@ -159,7 +159,7 @@ public static class FB
 		callback(new FBResult(json.ToString()));
 	}
 
-	// The request dialog: the user picks every friend it offers, up to maxRecipients.
+	// The request dialog: to the friends named in to, or the user picks every friend it offers; up to maxRecipients.
 	public static void AppRequest(string message, string[] to, List<object> filters, string[] excludeIds, int? maxRecipients, string data, string title, Facebook.FacebookDelegate callback)
 	{
 		var json = JSON.Parse("{}");
@@ -171,17 +171,5 @@ public static class FB
 			json["to"] = JSON.Parse("[" + string.Join(",", ids.Select(id => "\"" + id + "\"")) + "]");
 		}
 		callback(new FBResult(json.ToString()));
-	}
-
-	// A form posted to https://graph.facebook.com/<path> (WWW): "<friend id>/apprequests" sends that friend a request.
-	internal static string Post(string path, Dictionary<string, string> form)
-	{
-		var parts = path.Split('/');
-		if (!IsLoggedIn || parts.Length != 2 || parts[1] != "apprequests" || !graph.Friends.ContainsKey(parts[0]))
-			return Error("Unsupported post request: " + path);
-		var json = JSON.Parse("{}");
-		json["request"] = graph.Send(graph.UserId, parts[0], form.GetValueOrDefault("data"), form.GetValueOrDefault("message")).Id;
-		json["to"] = JSON.Parse("[\"" + parts[0] + "\"]");
-		return json.ToString();
 	}
 }

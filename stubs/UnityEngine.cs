@@ -652,7 +652,7 @@ namespace UnityEngine
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName) => files[fieldName] = contents;
 	}
 
-	// Posts its form at once: Facebook's graph URLs reach the Facebook stand-in, any other goes over HTTP.
+	// Posts its form over HTTP at once; on a failure text stays empty.
 	public class WWW
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -660,10 +660,6 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			if (url.StartsWith("https://graph.facebook.com/")) {
-				text = FB.Post(url.Substring("https://graph.facebook.com/".Length), form.fields.ToDictionary(p => p.Key, p => p.Value));
-				return;
-			}
 			try {
 				text = http.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result.Content.ReadAsStringAsync().Result;
 			} catch (Exception) {

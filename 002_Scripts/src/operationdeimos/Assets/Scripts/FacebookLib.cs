@@ -9,7 +9,6 @@ public class FacebookLib : MonoBehaviour
 	private bool is_init;
 	private cbString ready_callback;
 	
-	public string AppAccessToken = string.Empty;
 	public string scope = "email,publish_actions";
 	private string	UserId = string.Empty;
 	private string	UserName = string.Empty;
@@ -292,12 +291,8 @@ public class FacebookLib : MonoBehaviour
 			});
 			return;
 		}
-		WWWForm wwwForm = new WWWForm();
-		wwwForm.AddField("access_token", AppAccessToken);
-		wwwForm.AddField("data", action); 
-		wwwForm.AddField("message", message);
-		StartCoroutine(api("https://graph.facebook.com/" + friend_id + "/apprequests", wwwForm, delegate(string response) {
-			JSONNode rtrn = JSON.Parse(response);
+		FB.AppRequest(message, new string[] { friend_id }, null, null, null, action, string.Empty, delegate(FBResult response) {
+			JSONNode rtrn = JSON.Parse(response.Text);
 			int total = rtrn["to"].Count;
 			if (rtrn ["cancelled"].AsBool || !rtrn ["request"].AsBool || total < 1) {
 				JSONNode json = JSON.Parse("{}");
@@ -310,7 +305,7 @@ public class FacebookLib : MonoBehaviour
 				json["total"].AsInt = total;
 				callback(json.ToString());
 			}
-		}));
+		});
 	}
 
 	public void get_requests(cbString callback) {
