@@ -84,14 +84,13 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void UpdateSpecials()
 	{
-		this.ui_special_1_text.text = (UnityEngine.PlayerPrefs.GetInt("special_grenade_total") != 0 ? UnityEngine.PlayerPrefs.GetInt("special_grenade_total").ToString() : "0");
-		this.ui_special_2_text.text = (UnityEngine.PlayerPrefs.GetInt("special_airplane_total") != 0 ? UnityEngine.PlayerPrefs.GetInt("special_airplane_total").ToString() : "0");
-		this.live_text.text = (UnityEngine.PlayerPrefs.GetInt("lives") != 0 ? UnityEngine.PlayerPrefs.GetInt("lives").ToString() : "0");
+		this.ui_special_1_text.text = UnityEngine.PlayerPrefs.GetInt("special_grenade_total").ToString();
+		this.ui_special_2_text.text = UnityEngine.PlayerPrefs.GetInt("special_airplane_total").ToString();
+		this.live_text.text = UnityEngine.PlayerPrefs.GetInt("lives").ToString();
 	}
 
 	public virtual void Start()
 	{
-		var self_ = this;
 		if (!game.inBrowser())
 		{
 			this.gaObject.SetActive(true);
@@ -122,13 +121,13 @@ public class CameraControl : UnityEngine.MonoBehaviour
 		this.CheckPoint = UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint");
 		this.cam.position = new UnityEngine.Vector3((this.CheckPoints[this.CheckPoint].position.x), this.cam.position.y, this.cam.position.z);
 		this.PlayerAudioSources = this.PlayerAudioBullets.GetComponents(typeof(UnityEngine.AudioSource));
-		this.MusicSource = ((UnityEngine.AudioSource)((UnityEngine.Component)(this as object)).GetComponent(typeof(UnityEngine.AudioSource)));
+		this.MusicSource = (UnityEngine.AudioSource)GetComponent(typeof(UnityEngine.AudioSource));
 		if (UnityEngine.PlayerPrefs.GetInt("MusicOff") == 1) MusicToggle();
 		if (UnityEngine.PlayerPrefs.GetInt("SoundOff") == 1) SoundToggle();
 		this.MusicSource.clip = this.Music[UnityEngine.Random.Range(0, this.Music.Length)];
 		this.MusicSource.Play();
 		GameReady();
-		self_.gaLogScreen("GameReady");
+		gaLogScreen("GameReady");
 	}
 
 	private void gaLogTiming(string category, long interval, string name, string label)
@@ -178,7 +177,7 @@ public class CameraControl : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			this.ga.LogEvent(category, action, label, (long)val);
+			this.ga.LogEvent(category, action, label, val);
 		}
 	}
 
@@ -190,7 +189,6 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void NextCheckPoint()
 	{
-		var self_ = this;
 		var cp = (this.CheckPoint + 1);
 		if (cp > UnityEngine.PlayerPrefs.GetInt("LastCheckPoint")) return;
 		UnityEngine.PlayerPrefs.SetInt("CurrentCheckPoint", cp);
@@ -198,12 +196,11 @@ public class CameraControl : UnityEngine.MonoBehaviour
 		this.CheckPoint = cp;
 		this.CheckPointDirection = 1;
 		CheckpointsButtons();
-		self_.gaLogEvent("UI", "Click", "NextCheckpoint", 1);
+		gaLogEvent("UI", "Click", "NextCheckpoint", 1);
 	}
 
 	public virtual void PrevCheckPoint()
 	{
-		var self_ = this;
 		var cp = (this.CheckPoint - 1);
 		if (cp < 0) return;
 		UnityEngine.PlayerPrefs.SetInt("CurrentCheckPoint", cp);
@@ -211,12 +208,11 @@ public class CameraControl : UnityEngine.MonoBehaviour
 		this.CheckPoint = cp;
 		this.CheckPointDirection = -1;
 		CheckpointsButtons();
-		self_.gaLogEvent("UI", "Click", "PrevCheckpoint", 1);
+		gaLogEvent("UI", "Click", "PrevCheckpoint", 1);
 	}
 
 	public virtual void UpdateCheckPoints()
 	{
-		var self_ = this;
 		for (var i = 0; i < this.CheckPoints.Length; i++)
 		{
 			if (this.CheckPoints[i].position.x > this.cam.position.x) continue;
@@ -224,13 +220,13 @@ public class CameraControl : UnityEngine.MonoBehaviour
 			{
 				UnityEngine.PlayerPrefs.SetInt("LastCheckPoint", i);
 				UnityEngine.PlayerPrefs.Save();
-				self_.gaLogEvent("Achievement", "Unlocked", ("Checkpoint #" + i.ToString()), 1);
+				gaLogEvent("Achievement", "Unlocked", ("Checkpoint #" + i.ToString()), 1);
 			}
 			if (i > UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint"))
 			{
 				UnityEngine.PlayerPrefs.SetInt("CurrentCheckPoint", i);
 				UnityEngine.PlayerPrefs.Save();
-				self_.gaLogScreen("Checkpoint #" + i.ToString());
+				gaLogScreen("Checkpoint #" + i.ToString());
 			}
 		}
 	}
@@ -263,7 +259,7 @@ public class CameraControl : UnityEngine.MonoBehaviour
 		var screenTapPosition = UnityEngine.Input.mousePosition;
 		screenTapPosition.z = 10.0F;
 		var worldTapPosition = UnityEngine.Camera.main.ScreenToWorldPoint(screenTapPosition);
-		var pewPewObj = (UnityEngine.GameObject)(UnityEngine.Object.Instantiate(this.bullet, ((UnityEngine.Component)(UnityEngine.Camera.main).transform as UnityEngine.Component).transform.position, UnityEngine.Quaternion.identity));
+		var pewPewObj = (UnityEngine.GameObject)(UnityEngine.Object.Instantiate(this.bullet, UnityEngine.Camera.main.transform.position, UnityEngine.Quaternion.identity));
 		pewPewObj.transform.LookAt(worldTapPosition);
 		pewPewObj.GetComponent<UnityEngine.Rigidbody>().AddForce(pewPewObj.transform.forward * 30000.0F);
 		PlaySound(this.BulletsSounds[UnityEngine.Random.Range(0, this.BulletsSounds.Length)]);
@@ -384,24 +380,22 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void PauseToggle()
 	{
-		var self_ = this;
-		self_.gaLogEvent("UI", "Click", (!CameraMove ? "ResumeGame" : "PauseGame"), 1);
+		gaLogEvent("UI", "Click", (!CameraMove ? "ResumeGame" : "PauseGame"), 1);
 		CameraMove = !CameraMove;
 		if (CameraMove)
 		{
-			((UnityEngine.Component)this.ui_pause.transform.Find("on")).gameObject.SetActive(true);
-			((UnityEngine.Component)this.ui_pause.transform.Find("off")).gameObject.SetActive(false);
+			this.ui_pause.transform.Find("on").gameObject.SetActive(true);
+			this.ui_pause.transform.Find("off").gameObject.SetActive(false);
 		}
 		else
 		{
-			((UnityEngine.Component)this.ui_pause.transform.Find("on")).gameObject.SetActive(false);
-			((UnityEngine.Component)this.ui_pause.transform.Find("off")).gameObject.SetActive(true);
+			this.ui_pause.transform.Find("on").gameObject.SetActive(false);
+			this.ui_pause.transform.Find("off").gameObject.SetActive(true);
 		}
 	}
 
 	private void CheckSecret()
 	{
-		var self_ = this;
 		if (this.SecretCombos.Contains("ssmmmmss"))
 		{
 			this.SecretCombos = string.Empty;
@@ -411,41 +405,38 @@ public class CameraControl : UnityEngine.MonoBehaviour
 			UnityEngine.PlayerPrefs.Save();
 			this.hp = 1000.0F;
 			UpdateSpecials();
-			self_.gaLogEvent("UI", "Secret", "ssmmmmss", 1);
+			gaLogEvent("UI", "Secret", "ssmmmmss", 1);
 		}
 		if (this.SecretCombos.Length > 10)this.SecretCombos = string.Empty;
 	}
 
 	public virtual void MusicToggle_BTN()
 	{
-		var self_ = this;
-		self_.gaLogEvent("UI", "Click", (!musicOn ? "MusicUnmute" : "MusicMute"), 1);
+		gaLogEvent("UI", "Click", (!musicOn ? "MusicUnmute" : "MusicMute"), 1);
 		MusicToggle();
 	}
 
 	public virtual void SoundToggle_BTN()
 	{
-		var self_ = this;
-		self_.gaLogEvent("UI", "Click", (!soundOn ? "SoundUnmute" : "SoundMute"), 1);
+		gaLogEvent("UI", "Click", (!soundOn ? "SoundUnmute" : "SoundMute"), 1);
 		SoundToggle();
 	}
 
 	public virtual void MusicToggle()
 	{
-		var self_ = this;
 		this.SecretCombos += "m";
-		self_.CheckSecret();
+		CheckSecret();
 		this.musicOn = !this.musicOn;
 		this.MusicSource.mute = !this.musicOn;
 		if (this.musicOn)
 		{
-			((UnityEngine.Component)this.ui_music.transform.Find("on")).gameObject.SetActive(true);
-			((UnityEngine.Component)this.ui_music.transform.Find("off")).gameObject.SetActive(false);
+			this.ui_music.transform.Find("on").gameObject.SetActive(true);
+			this.ui_music.transform.Find("off").gameObject.SetActive(false);
 		}
 		else
 		{
-			((UnityEngine.Component)this.ui_music.transform.Find("on")).gameObject.SetActive(false);
-			((UnityEngine.Component)this.ui_music.transform.Find("off")).gameObject.SetActive(true);
+			this.ui_music.transform.Find("on").gameObject.SetActive(false);
+			this.ui_music.transform.Find("off").gameObject.SetActive(true);
 		}
 		UnityEngine.PlayerPrefs.SetInt("MusicOff", (this.musicOn ? 0 : 1));
 		UnityEngine.PlayerPrefs.Save();
@@ -453,22 +444,21 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void SoundToggle()
 	{
-		var self_ = this;
 		this.SecretCombos += "s";
-		self_.CheckSecret();
+		CheckSecret();
 		this.soundOn = !this.soundOn;
-		foreach (var ptr in ((UnityEngine.AudioSource[])(UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.AudioSource)) as object)))
+		foreach (var ptr in (UnityEngine.AudioSource[])UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.AudioSource)))
 			ptr.mute = !this.soundOn;
 		this.MusicSource.mute = !this.musicOn;
 		if (this.soundOn)
 		{
-			((UnityEngine.Component)this.ui_sound.transform.Find("on")).gameObject.SetActive(true);
-			((UnityEngine.Component)this.ui_sound.transform.Find("off")).gameObject.SetActive(false);
+			this.ui_sound.transform.Find("on").gameObject.SetActive(true);
+			this.ui_sound.transform.Find("off").gameObject.SetActive(false);
 		}
 		else
 		{
-			((UnityEngine.Component)this.ui_sound.transform.Find("on")).gameObject.SetActive(false);
-			((UnityEngine.Component)this.ui_sound.transform.Find("off")).gameObject.SetActive(true);
+			this.ui_sound.transform.Find("on").gameObject.SetActive(false);
+			this.ui_sound.transform.Find("off").gameObject.SetActive(true);
 		}
 		UnityEngine.PlayerPrefs.SetInt("SoundOff", (this.soundOn ? 0 : 1));
 		UnityEngine.PlayerPrefs.Save();
@@ -495,8 +485,7 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void Start_BTN()
 	{
-		var self_ = this;
-		self_.gaLogEvent("UI", "Click", "GameStart", 1);
+		gaLogEvent("UI", "Click", "GameStart", 1);
 		if (CheckPointDirection != 0) return;
 		if (UnityEngine.PlayerPrefs.GetInt("lives") > 0)
 		{
@@ -513,7 +502,6 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void GameStart()
 	{
-		var self_ = this;
 		this.ui_gameover.SetActive(false);
 		this.ui_comingsoon.SetActive(false);
 		this.ui_credit.SetActive(false);
@@ -528,24 +516,21 @@ public class CameraControl : UnityEngine.MonoBehaviour
 		var totalgames = (UnityEngine.PlayerPrefs.GetInt("TotalGames") + 1);
 		UnityEngine.PlayerPrefs.SetInt("TotalGames", totalgames);
 		UnityEngine.PlayerPrefs.Save();
-		self_.gaLogEvent("Achievement", "TotalGames", totalgames.ToString(), 1);
-		var self_0 = this;
-		self_0.gaLogScreen("GameStart #" + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint"));
+		gaLogEvent("Achievement", "TotalGames", totalgames.ToString(), 1);
+		gaLogScreen("GameStart #" + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint"));
 		GameStartTime = UnityEngine.Time.fixedTime;
 		GameStartCheckpoint = this.CheckPoint;
 	}
 
 	public virtual void GameOver_BTN()
 	{
-		var self_ = this;
-		self_.gaLogEvent("UI", "Click", "GameOver", 1);
+		gaLogEvent("UI", "Click", "GameOver", 1);
 		RestartGame();
 	}
 
 	public virtual void ComingSoon_BTN()
 	{
-		var self_ = this;
-		self_.gaLogEvent("UI", "Click", "ComingSoon", 1);
+		gaLogEvent("UI", "Click", "ComingSoon", 1);
 		RestartGame();
 	}
 
@@ -556,10 +541,8 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void GameEnd()
 	{
-		var self_ = this;
-		self_.GameStats();
-		var self_0 = this;
-		self_0.gaLogScreen("ComingSoon #" + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint"));
+		GameStats();
+		gaLogScreen("ComingSoon #" + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint"));
 		this.isPlaying = false;
 		this.CameraMove = false;
 		this.ui_comingsoon.SetActive(true);
@@ -567,10 +550,8 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void GameOver()
 	{
-		var self_ = this;
-		self_.GameStats();
-		var self_0 = this;
-		self_0.gaLogScreen("GameOver #" + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint"));
+		GameStats();
+		gaLogScreen("GameOver #" + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint"));
 		this.isPlaying = false;
 		this.CameraMove = false;
 		this.ui_gameover.SetActive(true);
@@ -584,16 +565,14 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	private void GameStats()
 	{
-		var self_ = this;
 		var dt = (long)((UnityEngine.Time.fixedTime - GameStartTime) * 1000);
-		var self_0 = this;
-		self_0.gaLogTiming("GameDuration", dt, ("Checkpoints " + GameStartCheckpoint + ".." + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint")), string.Empty);
-		self_.gaLogEvent("Game", "Summary", "Bullets", stats_total_bullets);
-		self_.gaLogEvent("Game", "Summary", "Grenades", stats_total_grenades);
-		self_.gaLogEvent("Game", "Summary", "Airplanes", stats_total_airplanes);
-		self_.gaLogEvent("Game", "Summary", "Terrorists", stats_total_terrorists);
-		self_.gaLogEvent("Game", "Summary", "Civilians", stats_total_civilians);
-		self_.gaLogEvent("Game", "Summary", "Soldiers", stats_total_soldiers);
+		gaLogTiming("GameDuration", dt, ("Checkpoints " + GameStartCheckpoint + ".." + UnityEngine.PlayerPrefs.GetInt("CurrentCheckPoint")), string.Empty);
+		gaLogEvent("Game", "Summary", "Bullets", stats_total_bullets);
+		gaLogEvent("Game", "Summary", "Grenades", stats_total_grenades);
+		gaLogEvent("Game", "Summary", "Airplanes", stats_total_airplanes);
+		gaLogEvent("Game", "Summary", "Terrorists", stats_total_terrorists);
+		gaLogEvent("Game", "Summary", "Civilians", stats_total_civilians);
+		gaLogEvent("Game", "Summary", "Soldiers", stats_total_soldiers);
 	}
 
 	public virtual void HitPlayer(float damage, string CharacterType)
@@ -674,46 +653,43 @@ public class CameraControl : UnityEngine.MonoBehaviour
 
 	public virtual void special_grenade_click()
 	{
-		var self_ = this;
 		if (this.isPlaying && UnityEngine.PlayerPrefs.GetInt("special_grenade_total") > 0)
 		{
 			UnityEngine.PlayerPrefs.SetInt("special_grenade_total", UnityEngine.PlayerPrefs.GetInt("special_grenade_total") - 1);
 			UnityEngine.PlayerPrefs.Save();
 			UpdateSpecials();
 			var special_Opos = new UnityEngine.Vector3(this.cam.position.x, 0, 9);
-			var special = (UnityEngine.GameObject)(UnityEngine.Object.Instantiate(this.special_grenade_exp, special_Opos, UnityEngine.Quaternion.identity));
+			UnityEngine.Object.Instantiate(this.special_grenade_exp, special_Opos, UnityEngine.Quaternion.identity);
 			stats_total_grenades++;
 		}
 		else
 		{
-			self_.gaLogEvent("UI", "Click", "SpecialGrenade", 1);
+			gaLogEvent("UI", "Click", "SpecialGrenade", 1);
 			this.RequestsPopup.SetActive(true);
 		}
 	}
 
 	public virtual void special_airplane_click()
 	{
-		var self_ = this;
 		if (this.isPlaying && UnityEngine.PlayerPrefs.GetInt("special_airplane_total") > 0)
 		{
 			UnityEngine.PlayerPrefs.SetInt("special_airplane_total", UnityEngine.PlayerPrefs.GetInt("special_airplane_total") - 1);
 			UnityEngine.PlayerPrefs.Save();
 			UpdateSpecials();
 			var special_Opos = new UnityEngine.Vector3(this.cam.position.x, 0, 9);
-			var special = (UnityEngine.GameObject)(UnityEngine.Object.Instantiate(this.special_airplane_exp, special_Opos, UnityEngine.Quaternion.identity));
+			UnityEngine.Object.Instantiate(this.special_airplane_exp, special_Opos, UnityEngine.Quaternion.identity);
 			stats_total_airplanes++;
 		}
 		else
 		{
-			self_.gaLogEvent("UI", "Click", "SpecialAirplane", 1);
+			gaLogEvent("UI", "Click", "SpecialAirplane", 1);
 			this.RequestsPopup.SetActive(true);
 		}
 	}
 
 	public virtual void heart_click()
 	{
-		var self_ = this;
-		self_.gaLogEvent("UI", "Click", "Heart", 1);
+		gaLogEvent("UI", "Click", "Heart", 1);
 		this.RequestsPopup.SetActive(true);
 	}
 
