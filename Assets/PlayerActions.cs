@@ -18,7 +18,7 @@ public class PlayerActions : MonoBehaviour
     {
         var targetPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, distance);
         targetPos = Camera.main.ScreenToWorldPoint(targetPos);
-        var b = (((GameObject)(Instantiate(bullet, transform.position, Quaternion.identity))) as GameObject);
+        var b = (GameObject)Instantiate(bullet, transform.position, Quaternion.identity);
         b.transform.LookAt(targetPos);
         // Raket gibi fırlat.
         b.GetComponent<Rigidbody>().AddForce(b.transform.forward * 30000);

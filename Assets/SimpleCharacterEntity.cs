@@ -58,7 +58,7 @@ public class SimpleCharacterEntity : MonoBehaviour
         var sourcePos = transform.position;
         sourcePos.y = sourcePos.y + CharacterRenderer.bounds.extents.y;
         sourcePos.z = sourcePos.z + CharacterRenderer.bounds.extents.z;
-        var b = (((GameObject)(Instantiate(bullet, sourcePos, Quaternion.identity))) as GameObject);
+        var b = (GameObject)Instantiate(bullet, sourcePos, Quaternion.identity);
         var _bulletHit = (BulletHit)b.GetComponent(typeof(BulletHit));
         _bulletHit.hitTest = false;
         b.transform.LookAt(_camTarget);
@@ -228,9 +228,8 @@ public class SimpleCharacterEntity : MonoBehaviour
     public virtual void RagdollState(bool state)
     {
         var rigidbodyElements = GetComponentsInChildren(typeof(Rigidbody));
-        for (int _objectsIndex = 0, _objectsLength = rigidbodyElements.Length; _objectsIndex < _objectsLength; _objectsIndex++)
+        foreach (Rigidbody rb in rigidbodyElements)
         {
-            var rb = (Rigidbody)rigidbodyElements[_objectsIndex];
             rb.isKinematic = !state;
         }
     }
@@ -249,13 +248,13 @@ public class SimpleCharacterEntity : MonoBehaviour
         if (transform.parent.GetComponent(typeof(drive)) != null)
             transform.parent = null;
         isWalking = false;
-        var _cam_ctrl_2 = (CameraControl)GameObject.Find("global").GetComponent(typeof(CameraControl));
-        _cam_ctrl_2.EnemyHitSound();
+        var _cameraControl = (CameraControl)GameObject.Find("global").GetComponent(typeof(CameraControl));
+        _cameraControl.EnemyHitSound();
         if (CharacterType == "soldier")
-            _cam_ctrl_2.HitPlayer(UnityEngine.Random.Range(6, 12), CharacterType);
+            _cameraControl.HitPlayer(UnityEngine.Random.Range(6, 12), CharacterType);
         if (CharacterType == "citizen")
-            _cam_ctrl_2.HitPlayer(UnityEngine.Random.Range(1, 9), CharacterType);
-        _cam_ctrl_2.EntityKilled(CharacterType);
+            _cameraControl.HitPlayer(UnityEngine.Random.Range(1, 9), CharacterType);
+        _cameraControl.EntityKilled(CharacterType);
         RagdollState(true);
         CharacterAnimator.enabled = false;
         if (WeaponAnimator)

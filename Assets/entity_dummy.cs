@@ -28,7 +28,7 @@ public class entity_dummy : MonoBehaviour
 
     public virtual void entity_create()
     {
-        dummy = (((GameObject)(Instantiate(EntityObject, transform.position, transform.rotation))) as GameObject);
+        dummy = (GameObject)Instantiate(EntityObject, transform.position, transform.rotation);
         dummy.transform.SetParent(transform.parent);
         var _scp = (SimpleCharacterEntity)dummy.GetComponent(typeof(SimpleCharacterEntity));
         _scp.CharacterType = CharacterType;
