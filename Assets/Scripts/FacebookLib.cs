@@ -175,9 +175,7 @@ public class FacebookLib : MonoBehaviour
 			});
 			return;
 		}
-		string weblink = link;
-		string actionlink = button_link;
-		FB.Feed (string.Empty, weblink, title, name, text, picture, string.Empty, button_name, actionlink, string.Empty, null, delegate(FBResult response) {
+		FB.Feed (string.Empty, link, title, name, text, picture, string.Empty, button_name, button_link, string.Empty, null, delegate(FBResult response) {
 			JSONNode result = JSON.Parse(response.Text);
 			if (result ["cancelled"].AsBool || !result ["id"].AsBool) {
 				JSONNode json = JSON.Parse("{}");
@@ -342,7 +340,7 @@ public class FacebookLib : MonoBehaviour
 			});
 			return;
 		}
-		FB.API(@req_id, Facebook.HttpMethod.DELETE, delegate(FBResult response) {
+		FB.API(req_id, Facebook.HttpMethod.DELETE, delegate(FBResult response) {
 			JSONNode json = JSON.Parse(response.Text);
 			if (!json["success"].AsBool) {
 				JSONNode json2 = JSON.Parse("{}");
