@@ -45,7 +45,8 @@ public static class Program
 	static void Print()
 	{
 		var cc = GameObject.Find("global").GetComponent<CameraControl>();
-		Console.WriteLine($"== frame {frame}: camera x {Camera.main.transform.position.x:F2}, hp bar {cc.live_bar.localScale.x:F2}, {(cc.isPlaying ? "playing" : "not playing")}");
+		var cam = Camera.main.transform;
+		Console.WriteLine($"== frame {frame}: camera x {cam.position.x:F2} tilt {Mathf.DeltaAngle(0, cam.localEulerAngles.x):F2} rotation {cam.rotation.x:F4} {cam.rotation.y:F4} {cam.rotation.z:F4} {cam.rotation.w:F4}, hp bar {cc.live_bar.localScale.x:F2}, {(cc.isPlaying ? "playing" : "not playing")}");
 		Console.WriteLine("   ui: " + Describe(GameObject.Find("Canvas").transform));
 		foreach (var o in GameObject.FindGameObjectsWithTag("npc")) {
 			var c = o.GetComponent<SimpleCharacterEntity>();

@@ -97,6 +97,7 @@ namespace UnityEngine
 	{
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
+		public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
 	}
 
 	public static class Random
@@ -410,9 +411,18 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 		public Quaternion rotation = Quaternion.identity;
-		public Vector3 localEulerAngles;
+		Vector3 eulerAngles;
 		public Vector3 localScale = Vector3.one;
 		public Vector3 forward = new Vector3(0, 0, 1);
+
+		// Read back from 0 to 360, as Unity gives them.
+		public Vector3 localEulerAngles
+		{
+			get => eulerAngles;
+			set => eulerAngles = new Vector3(Degrees(value.x), Degrees(value.y), Degrees(value.z));
+		}
+
+		static float Degrees(float angle) => (angle % 360 + 360) % 360;
 
 		public Vector3 position
 		{

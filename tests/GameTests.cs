@@ -124,8 +124,9 @@ public class CheckpointTests : Play
 	public void TheCameraHaltsBehindALiveTerroristThenUnlocksCheckpoints()
 	{
 		Send("Start_BTN");
-		Frames(300);
+		var tilts = Enumerable.Range(0, 300).Select(i => { Frames(1); return Mathf.DeltaAngle(0, Camera.main.transform.localEulerAngles.x); }).ToArray();
 		Assert.Equal(9.04f, X, 2);
+		Assert.True(tilts.Min() < -1.9f && tilts.Max() > 1.9f);
 		var terrorist = Characters("terrorist").First();
 		Tap(terrorist.CharacterRenderer.bounds.center);
 		Frames(100);
@@ -247,6 +248,7 @@ public class CharacterTests : Play
 	{
 		UnityEngine.Random.InitState(3);
 		Open(fresh: false);
+		var still = Camera.main.transform.rotation;
 		for (int i = 0; i < 100; i++) cc.HitPlayer(1, "terrorist");
 		Assert.Equal(1f, cc.live_bar.localScale.x);
 		for (int i = 0; i < 100; i++) {
@@ -254,6 +256,8 @@ public class CharacterTests : Play
 			cc.HitPlayer(1.78f, "terrorist");
 		}
 		Assert.InRange(cc.live_bar.localScale.x, 0.01f, 0.9f);
+		Frames(100);
+		Assert.Equal(still, Camera.main.transform.rotation);
 	}
 
 	[Fact]

@@ -369,7 +369,8 @@ public class CameraControl : UnityEngine.MonoBehaviour
 			this.cam.position = new UnityEngine.Vector3((this.CheckPoints[this.CheckPoints.Length - 1].position.x), this.cam.position.y, this.cam.position.z);
 			GameEnd();
 		}
-		if (this.cam.localEulerAngles.x > 2 || this.cam.localEulerAngles.x < -2) CameraRXdir *= -1;
+		var tilt = UnityEngine.Mathf.DeltaAngle(0, this.cam.localEulerAngles.x);
+		if (tilt > 2 || tilt < -2) CameraRXdir *= -1;
 		this.cam.localEulerAngles = new UnityEngine.Vector3((this.cam.localEulerAngles.x + 0.05F * CameraRXdir), this.cam.localEulerAngles.y, this.cam.localEulerAngles.z);
 		if (!this.MusicSource.isPlaying)
 		{
@@ -626,6 +627,7 @@ public class CameraControl : UnityEngine.MonoBehaviour
 		{
 			cam.rotation = new UnityEngine.Quaternion(this.originRotation.x + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * 0.2F, this.originRotation.y + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * 0.2F, this.originRotation.z + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * 0.2F, this.originRotation.w + UnityEngine.Random.Range(-shake_intensity, shake_intensity) * 0.2F);
 			shake_intensity -= shake_decay;
+			if (!(shake_intensity > 0)) cam.rotation = this.originRotation;
 		}
 	}
 
