@@ -41,6 +41,9 @@ public static class FB
 		public List<Request> Requests = new List<Request>();
 		public List<JSONNode> Posts = new List<JSONNode>();
 		public bool Declines;
+		// Slow: FB.Init's answer waits in Pending until the host calls it, as while the SDK loads on a device.
+		public bool Slow;
+		public Facebook.InitDelegate Pending;
 		internal bool loggedIn;
 		internal string[] granted = new string[0];
 		int lastId;
@@ -67,7 +70,11 @@ public static class FB
 
 	public static bool IsLoggedIn => graph.loggedIn;
 
-	public static void Init(Facebook.InitDelegate onInitComplete, Facebook.HideUnityDelegate onHideUnity, string authResponse) => onInitComplete();
+	public static void Init(Facebook.InitDelegate onInitComplete, Facebook.HideUnityDelegate onHideUnity, string authResponse)
+	{
+		if (graph.Slow) graph.Pending = onInitComplete;
+		else onInitComplete();
+	}
 
 	public static void ActivateApp() { }
 

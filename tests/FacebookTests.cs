@@ -17,6 +17,13 @@ public class FacebookTests : Play
 	public void TheConnectButtonShowsWhileLoggedOutOrAsThePageSays()
 	{
 		Assert.True(Shown("connect"));
+		FB.graph.Slow = true;
+		Open(fresh: false);
+		Send("btn_connect");
+		Assert.False(fblib.connected());
+		FB.graph.Pending();
+		Send("btn_connect");
+		Assert.True(fblib.connected());
 		Open(browser: true);
 		Assert.Contains("GameAPI({\"method\":\"fb.isConnected\"})", output.ToString());
 		Send("ShowConnectButton", "x");
@@ -149,6 +156,8 @@ public class FacebookTests : Play
 		fblib.permissions("email");
 		Send("btn_connect");
 		Assert.True(fblib.connected());
+		Assert.Equal("email", JSON.Parse(fblib.user())["permissions"].Value);
+		Send("btn_connect");
 		Assert.Equal("email", JSON.Parse(fblib.user())["permissions"].Value);
 		string answer = null;
 		fblib.logout(r => answer = r);

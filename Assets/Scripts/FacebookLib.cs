@@ -34,8 +34,8 @@ public class FacebookLib : MonoBehaviour
 		if (is_init) {
 			return;
 		}
-		is_init = true;
 		FB.Init(delegate() {
+			is_init = true;
 			FB.ActivateApp();
 			enabled = true;
 			if (ready_callback != null) {
@@ -117,6 +117,7 @@ public class FacebookLib : MonoBehaviour
 	private void user_permissions(cbString callback) {
 		FB.API("/me/permissions", Facebook.HttpMethod.GET, delegate(FBResult response) {
 			JSONNode ps = JSON.Parse(response.Text);
+			UserPermissions = string.Empty;
 			for (int i = 0; i < ps["data"].Count; i++) {
 				if (ps["data"][i]["status"].Value != "granted") {
 					continue;
@@ -222,6 +223,7 @@ public class FacebookLib : MonoBehaviour
 		tex.Apply();
 		
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy(tex);
 		
 		WWWForm photoData = new WWWForm();
 		photoData.AddBinaryData("image", screenshot, "InteractiveConsole.png");
